@@ -75,8 +75,9 @@ namespace XML测试.Tests
                 Assert.Contains("<td>" + rows[3].Replace("|", "</td><td>") + "</td>", page);
 
                 page = Press(web, page, "Button2", "更新");
-                string[] changed = Rows().Where(r => !rows.Contains(r)).ToArray();
-                Assert.Equal(4, Rows().Length);
+                string[] after = Rows();
+                string[] changed = after.Where(r => !rows.Contains(r)).ToArray();
+                Assert.Equal(4, after.Length);
                 Assert.Single(changed);
                 Assert.Matches(@"^2\|user\d+\|123456$", changed[0]);
                 Assert.Contains("<td>" + changed[0].Replace("|", "</td><td>") + "</td>", page);
