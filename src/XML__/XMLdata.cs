@@ -78,7 +78,7 @@ namespace XML测试
             }
             catch (Exception e)
             {
-
+                throw;
             }
         }
         #endregion

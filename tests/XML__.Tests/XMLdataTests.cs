@@ -73,12 +73,15 @@ namespace XML测试.Tests
         }
 
         [Fact]
-        public void InsertAndUpdateWithAFieldTheTableLacksReturnFalseAndLeaveTheFile()
+        public void InsertAndUpdateThatFailReturnFalse()
         {
             byte[] before = File.ReadAllBytes("test.xml");
             Assert.False(Table(null, new[] { "id", "nope" }, new[] { "8", "x" }).Insert());
             Assert.False(Table("id=2", new[] { "nope" }, new[] { "x" }).Update());
             Assert.Equal(before, File.ReadAllBytes("test.xml"));
+            // A file that can't be written is a failure too.
+            using (new FileStream("test.xml", FileMode.Open, FileAccess.Read, FileShare.Read))
+                Assert.False(Table(null, new[] { "id" }, new[] { "8" }).Insert());
         }
     }
 }
